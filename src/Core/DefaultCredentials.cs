@@ -1,0 +1,14 @@
+using System;
+using System.Net;
+using System.Windows;
+
+namespace Installer.Core
+{
+    internal class DefaultCredentials : ICredentials
+    {
+        NetworkCredential ICredentials.GetCredential(Uri uri, string authType)
+        {
+            return null;
+        }
+    }
+}
