@@ -1,0 +1,9 @@
+namespace Installer.Data
+{
+    enum APPStateEnum
+    {
+        FirstInstall,
+        HasInstall,
+        NeedUpdate
+    }
+}

@@ -1,0 +1,10 @@
+namespace Installer.Data
+{
+    enum InstallStateEnum
+    {
+        LoadingEnv,
+        StartInstall,
+        Installing,
+        InstallComplete
+    }
+}

@@ -1,0 +1,9 @@
+namespace Installer.Data
+{
+    enum OSEnum
+    {
+        win7,
+        win10,
+        win11
+    }
+}
