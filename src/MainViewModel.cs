@@ -100,7 +100,8 @@ namespace Installer
         public string LoadingEnvProgressDesc { get => loadingEnvProgressDesc; set => this.NotifySet(ref loadingEnvProgressDesc, value); }
 
         /// <summary>
-        /// Starts true; the disk check and the already-installed case only ever set it to false.
+        /// Starts true; the disk check sets it by the chosen drive's room, and the
+        /// already-installed case sets it to false.
         /// </summary>
         bool isCanInstall = true;
         string loadingEnvProgressDesc = "正在检测系统环境...";
@@ -210,7 +211,7 @@ namespace Installer
         {
             // InstallSize is shown and compared as megabytes. At or above 1 GB free the text shows
             // GB on grey; below that, free MB above InstallSize is yellow, otherwise red and
-            // installing is disabled.
+            // installing is disabled until a drive with room is chosen.
             NeedDiskSize = GlobalData.InstallSize.ToString() + "M";
             var pi = Path.GetPathRoot(InstallPath);
             var freeSpace = Utils.GetDiskFreeSpace(pi);
@@ -220,6 +221,7 @@ namespace Installer
             // set through the dispatcher; Invoke waits until they are.
             Application.Current?.Dispatcher.Invoke(() =>
             {
+                IsCanInstall = true;
                 if (gbSize >= 1)
                 {
                     ColorDisk = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#EFEFEF"));
