@@ -2,6 +2,7 @@ using Installer.Core;
 using Installer.Flow;
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -33,6 +34,8 @@ namespace Installer
             _procInstanceMutex = new Mutex(true, "Pumpkininstaller_Mutex", out ret);
             if (!ret)
             {
+                // Not owned here, so OnExit must not release it.
+                _procInstanceMutex = null;
                 Shutdown();
                 return;
             }
@@ -107,8 +110,24 @@ namespace Installer
             Log($"RecordUnhandledException 异常:{ex} }}\n{ex?.Message}\n{ex?.StackTrace}");
         }
 
+        static readonly object _logLock = new object();
+
+        /// <summary>
+        /// Appends the line, with the time, to the log file in the temp folder; callable from any
+        /// thread, and never throws.
+        /// </summary>
         internal static void Log(string log)
         {
+            try
+            {
+                lock (_logLock)
+                {
+                    File.AppendAllText(Path.Combine(Path.GetTempPath(), "Installer.log"), $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {log}{Environment.NewLine}");
+                }
+            }
+            catch
+            {
+            }
         }
 
         internal static void UnhandledError(string message)
