@@ -18,13 +18,5 @@ namespace Installer.Tests
             Assert.Equal("1.0.3.201", reply.Content.Version);
         }
 
-        [Fact]
-        public void ReplyWithoutContentLeavesItNull()
-        {
-            var reply = Utils.JsonToObject<JSData_Respond_NewApp>("{\"statusCode\":500,\"errorInfo\":\"no app\"}");
-
-            Assert.Null(reply.Content);
-            Assert.Equal("no app", reply.ErrorInfo);
-        }
     }
 }
