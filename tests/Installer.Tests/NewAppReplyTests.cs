@@ -17,6 +17,5 @@ namespace Installer.Tests
             Assert.Equal("215.5", reply.Content.FileSize);
             Assert.Equal("1.0.3.201", reply.Content.Version);
         }
-
     }
 }
