@@ -34,7 +34,7 @@ namespace Installer.Core
                 try
                 {
                     var ver = new System.Version(os);
-                    if (ver >= new System.Version("11.0.0")) return OSEnum.win11;
+                    if (ver >= new System.Version("10.0.22000")) return OSEnum.win11;
                     if (ver >= new System.Version("10.0.0")) return OSEnum.win10;
                     if (ver >= new System.Version("6.1.0")) return OSEnum.win7;
                     return OSEnum.win10;

@@ -27,7 +27,7 @@ namespace Installer.Core
         /// <param name="isAttach">If this parameter is TRUE, the two threads are to be attached; if the parameter is FALSE, the threads are to be detached.</param>
         /// <returns>If the function succeeds, the return value is nonzero.</returns>
         [DllImport("user32", CharSet = CharSet.Auto, SetLastError = true)]
-        internal static extern bool AttachThreadInput(in uint currentForegroundWindowThreadId, in uint thisWindowThreadId, bool isAttach);
+        internal static extern bool AttachThreadInput(uint currentForegroundWindowThreadId, uint thisWindowThreadId, bool isAttach);
 
         public enum SHChangeNotifyFlags : uint
         {
@@ -152,7 +152,7 @@ namespace Installer.Core
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 14)]
             public string cAlternateFileName;
         }
-        [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
+        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern IntPtr FindFirstFile(string lpFileName, out WIN32_FIND_DATA lpFindFileData);
         [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
         private static extern bool FindNextFile(IntPtr hFindFile, out WIN32_FIND_DATA lpFindFileData);

@@ -52,6 +52,7 @@ namespace Installer.Core
             catch (Exception ex)
             {
                 App.Log("DownloadAsync下载失败:" + ex.Message + " \n  url:" + url);
+                throw;
             }
             finally
             {

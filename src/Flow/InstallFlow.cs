@@ -211,7 +211,22 @@ namespace Installer.Flow
 
                 if (Directory.Exists(GlobalData.InstallPath) == true)
                 {
-                    Directory.Delete(GlobalData.InstallPath, true);
+                    // An update keeps the user's Configs folder, as Start does.
+                    if (GlobalData.AppState == APPStateEnum.NeedUpdate)
+                    {
+                        foreach (var item in Directory.GetDirectories(GlobalData.InstallPath).Where(x => x.Contains("Configs") == false))
+                        {
+                            Directory.Delete(item, true);
+                        }
+                        foreach (var item in Directory.GetFiles(GlobalData.InstallPath))
+                        {
+                            File.Delete(item);
+                        }
+                    }
+                    else
+                    {
+                        Directory.Delete(GlobalData.InstallPath, true);
+                    }
                 }
 
                 ProcessInstallAction?.Invoke("删除注册表...", 10);
