@@ -2,7 +2,7 @@ using Installer.Core;
 using Installer.Data;
 using Installer.Flow;
 using Installer.MVVM;
-using Installer.TipWidows;
+using Installer.TipWindows;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -17,7 +17,7 @@ namespace Installer
     /// Backs the main window; InstallState moves from LoadingEnv to StartInstall, then Installing
     /// and InstallComplete.
     /// </summary>
-    class MainViewModel : BingdinBase
+    class MainViewModel : BindingBase
     {
         InstallStateEnum installState;
         private Window _window;

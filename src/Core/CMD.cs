@@ -47,7 +47,7 @@ namespace Installer.Core
             return OSEnum.win10;
         }
 
-        internal static ArchitectureEnum GetOSArchiteture()
+        internal static ArchitectureEnum GetOSArchitecture()
         {
             string architecture = string.Empty;
             try
@@ -55,19 +55,19 @@ namespace Installer.Core
                 var tempArch = ExecuteCMD("wmic os get osarchitecture");
                 var tempIndex = tempArch.IndexOf("osarchitecture") + 15;
                 architecture = tempArch.Substring(tempIndex).Trim();
-                App.Log("GetOSArchiteture Success: " + architecture + " ");
+                App.Log("GetOSArchitecture Success: " + architecture + " ");
             }
             catch (Exception ex)
             {
-                App.Log("GetOSArchiteture Failed: " + ex.Message + " ");
+                App.Log("GetOSArchitecture Failed: " + ex.Message + " ");
                 try
                 {
                     architecture = ExecuteCMD("PowerShell (Get-CimInstance Win32_OperatingSystem).OSArchitecture");
-                    App.Log("GetOSArchiteture2 Success: " + architecture + " ");
+                    App.Log("GetOSArchitecture2 Success: " + architecture + " ");
                 }
                 catch (Exception ex2)
                 {
-                    App.Log("GetOSArchiteture2 Failed: " + ex2.Message + " ");
+                    App.Log("GetOSArchitecture2 Failed: " + ex2.Message + " ");
                 }
             }
             if (architecture.IndexOf("ARM 64", StringComparison.OrdinalIgnoreCase) >= 0) return ArchitectureEnum.Arm64;

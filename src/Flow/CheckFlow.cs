@@ -14,7 +14,7 @@ namespace Installer.Flow
         internal static void Start()
         {
             var os = CMD.GetOS();
-            var architecture = CMD.GetOSArchiteture();
+            var architecture = CMD.GetOSArchitecture();
             App.Log("CheckFlow os: " + os + " architecture: " + architecture);
 
             // Windows 7 gets its own build, which runs on .net6; Arm64 has its own channel.
@@ -58,7 +58,7 @@ namespace Installer.Flow
             }
             if (!Register.DetectWebview2Runtime(architecture))
             {
-                GlobalData.Webview2Url = ByArchitecture(architecture, Constants.Webview2x86DowloadUrl, Constants.Webview2x64DowloadUrl, Constants.Webview2Arm64DowloadUrl);
+                GlobalData.Webview2Url = ByArchitecture(architecture, Constants.Webview2X86DownloadUrl, Constants.Webview2X64DownloadUrl, Constants.Webview2Arm64DownloadUrl);
             }
         }
 

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Installer.TipWidows
+namespace Installer.TipWindows
 {
     /// <summary>
     /// TipWindow.xaml 的交互逻辑
@@ -20,7 +20,7 @@ namespace Installer.TipWidows
             DialogResult = true;
             Close();
         }
-        private void CancleClick(object sender, RoutedEventArgs e)
+        private void CancelClick(object sender, RoutedEventArgs e)
         {
             DialogResult = false;
             Close();

@@ -7,7 +7,7 @@ namespace Installer.MVVM
     /// Base of the view models: NotifySet stores the value and tells the bindings of the calling
     /// property.
     /// </summary>
-    class BingdinBase : INotifyPropertyChanged
+    class BindingBase : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
