@@ -112,7 +112,7 @@ namespace Installer
             InstallState = InstallStateEnum.LoadingEnv;
         }
 
-        private void ProcessInstall(string msg, int percent)
+        private void InstallProgress(string msg, int percent)
         {
             this.ProgressValue = percent;
             this.ProgressActionText = msg;
@@ -128,8 +128,8 @@ namespace Installer
         {
             // The events are static, so removing first keeps a second start from attaching each
             // handler twice.
-            InstallFlow.ProcessInstallAction -= ProcessInstall;
-            InstallFlow.ProcessInstallAction += ProcessInstall;
+            InstallFlow.InstallProgressAction -= InstallProgress;
+            InstallFlow.InstallProgressAction += InstallProgress;
             InstallFlow.InstallCompleteAction -= InstallComplete;
             InstallFlow.InstallCompleteAction += InstallComplete;
             // The flow runs on a pool thread; the state switches to Installing without waiting for
@@ -213,8 +213,8 @@ namespace Installer
             // GB on grey; below that, free MB above InstallSize is yellow, otherwise red and
             // installing is disabled until a drive with room is chosen.
             NeedDiskSize = GlobalData.InstallSize.ToString() + "M";
-            var pi = Path.GetPathRoot(InstallPath);
-            var freeSpace = Utils.GetDiskFreeSpace(pi);
+            var driveRoot = Path.GetPathRoot(InstallPath);
+            var freeSpace = Utils.GetDiskFreeSpace(driveRoot);
             // E.g. 536870912 free bytes give 0.5 GB, shown as 512.00M.
             double gbSize = Convert.ToDouble(Convert.ToDouble(freeSpace) / (1024 * 1024 * 1024D));
             // Runs from the setter and from LoadEnv's pool thread, so the brushes and texts are

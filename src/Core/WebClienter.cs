@@ -35,16 +35,16 @@ namespace Installer.Core
         }
         internal static async Task DownloadAsync(string url, string filePath, System.Net.DownloadProgressChangedEventHandler func)
         {
-            string _tempFile = filePath + ".tmp";
+            string tempFile = filePath + ".tmp";
             try
             {
                 if (!System.IO.File.Exists(filePath))
                 {
                     _webClient.DownloadProgressChanged -= func;
                     _webClient.DownloadProgressChanged += func;
-                    await _webClient.DownloadFileTaskAsync(url, _tempFile);
+                    await _webClient.DownloadFileTaskAsync(url, tempFile);
                     // 下载完成后重命名文件
-                    System.IO.File.Move(_tempFile, filePath);
+                    System.IO.File.Move(tempFile, filePath);
                     await Task.Delay(500);
                 }
                 App.Log("path: " + filePath + " \n  url:" +url);
@@ -56,11 +56,11 @@ namespace Installer.Core
             }
             finally
             {
-                if (System.IO.File.Exists(_tempFile))
+                if (System.IO.File.Exists(tempFile))
                 {
                     try
                     {
-                        System.IO.File.Delete(_tempFile); // 清理临时文件
+                        System.IO.File.Delete(tempFile); // 清理临时文件
                     }
                     catch { }
                 }

@@ -11,13 +11,13 @@ namespace Installer.Flow
 {
     internal class InstallFlow
     {
-        internal static Action<string, int> ProcessInstallAction;
+        internal static Action<string, int> InstallProgressAction;
         internal static Action InstallCompleteAction;
         internal static async void Start()
         {
             try
             {
-                ProcessInstallAction?.Invoke("检查本地环境...", 3);
+                InstallProgressAction?.Invoke("检查本地环境...", 3);
                 await Task.Delay(500);
 
                 if (Directory.Exists(GlobalData.InstallPath))
@@ -53,7 +53,7 @@ namespace Installer.Flow
                     Directory.CreateDirectory(GlobalData.InstallPath);
                 }
 
-                ProcessInstallAction?.Invoke("写入注册表...", 5);
+                InstallProgressAction?.Invoke("写入注册表...", 5);
                 Register.AddRegedit(GlobalData.InstallPath, GlobalData.InstallVersion, GlobalData.InstallSize);
                 await Task.Delay(500);
 
@@ -62,10 +62,10 @@ namespace Installer.Flow
                     var filepath = Path.GetTempPath() + "windowsdesktop-runtime-6.exe";
                     try
                     {
-                        ProcessInstallAction?.Invoke("下载安装.net6 运行时...", 10);
+                        InstallProgressAction?.Invoke("下载安装.net6 运行时...", 10);
                         await WebClienter.DownloadAsync(GlobalData.Net6Url, filepath, new DownloadProgressChangedEventHandler((sender, e) =>
                                         {
-                                            ProcessInstallAction?.Invoke("下载安装.net6 运行时...", (e.ProgressPercentage / 5) + 10);
+                                            InstallProgressAction?.Invoke("下载安装.net6 运行时...", (e.ProgressPercentage / 5) + 10);
                                         }));
                         await Task.Delay(500);
                         if (File.Exists(filepath))
@@ -101,10 +101,10 @@ namespace Installer.Flow
                     var filepath = Path.GetTempPath() + "windowsdesktop-runtime-8.exe";
                     try
                     {
-                        ProcessInstallAction?.Invoke("下载安装.net8 运行时...", 30);
+                        InstallProgressAction?.Invoke("下载安装.net8 运行时...", 30);
                         await WebClienter.DownloadAsync(GlobalData.Net8Url, filepath, new DownloadProgressChangedEventHandler((sender, e) =>
                         {
-                            ProcessInstallAction?.Invoke("下载安装.net8 运行时...", (e.ProgressPercentage / 5) + 30);
+                            InstallProgressAction?.Invoke("下载安装.net8 运行时...", (e.ProgressPercentage / 5) + 30);
                         }));
                         await Task.Delay(500);
                         if (File.Exists(filepath))
@@ -140,10 +140,10 @@ namespace Installer.Flow
                     var filepath = Path.GetTempPath() + "Webview2Runtime.exe";
                     try
                     {
-                        ProcessInstallAction?.Invoke("下载安装 Webview2Runtime 运行时...", 50);
+                        InstallProgressAction?.Invoke("下载安装 Webview2Runtime 运行时...", 50);
                         await WebClienter.DownloadAsync(GlobalData.Webview2Url, filepath, new DownloadProgressChangedEventHandler((sender, e) =>
                         {
-                            ProcessInstallAction?.Invoke("开始下载 Webview2Runtime...", (e.ProgressPercentage / 5) + 50);
+                            InstallProgressAction?.Invoke("开始下载 Webview2Runtime...", (e.ProgressPercentage / 5) + 50);
                         }));
                         await Task.Delay(500);
                         if (File.Exists(filepath))
@@ -168,37 +168,37 @@ namespace Installer.Flow
                     }
                 }
 
-                ProcessInstallAction?.Invoke("开始下载安装包...", 70);
+                InstallProgressAction?.Invoke("开始下载安装包...", 70);
                 string packagePath = GlobalData.InstallPath + "//PumpkinWindows.zip";
                 await WebClienter.DownloadAsync(GlobalData.PackageUrl, packagePath, new DownloadProgressChangedEventHandler((sender, e) => 
                 {
-                    ProcessInstallAction?.Invoke("开始下载安装包...", (e.ProgressPercentage / 5) + 70);
+                    InstallProgressAction?.Invoke("开始下载安装包...", (e.ProgressPercentage / 5) + 70);
                 }));
 
-                ProcessInstallAction?.Invoke("解压安装包...", 95);
+                InstallProgressAction?.Invoke("解压安装包...", 95);
                 Unziper.Unzip(packagePath, GlobalData.InstallPath);
 
-                ProcessInstallAction?.Invoke("创建桌面快捷方式...", 97);
+                InstallProgressAction?.Invoke("创建桌面快捷方式...", 97);
                 Shortcuter.CreateDesktopShortcut(GlobalData.InstallPath);
 
                 await Task.Delay(500);
 
-                ProcessInstallAction?.Invoke("创建菜单快捷方式...", 98);
+                InstallProgressAction?.Invoke("创建菜单快捷方式...", 98);
                 Shortcuter.CreateMenuShortcut(GlobalData.InstallPath);
 
                 await Task.Delay(500);
 
-                ProcessInstallAction?.Invoke("创建卸载快捷方式...", 99);
+                InstallProgressAction?.Invoke("创建卸载快捷方式...", 99);
                 Shortcuter.CreateMenuUninstallShortcut(GlobalData.InstallPath);
 
                 await Task.Delay(500);
 
-                ProcessInstallAction?.Invoke("安装完成, 即将启动...", 100);
+                InstallProgressAction?.Invoke("安装完成, 即将启动...", 100);
                 InstallCompleteAction?.Invoke();
             }
             catch (Exception ex)
             {
-                ProcessInstallAction?.Invoke("安装失败:" + ex.Message, -1);
+                InstallProgressAction?.Invoke("安装失败:" + ex.Message, -1);
                 App.Log("InstallFlow Start 安装失败:" + ex.Message);
                 CancelInstall();
             }
@@ -229,12 +229,12 @@ namespace Installer.Flow
                     }
                 }
 
-                ProcessInstallAction?.Invoke("删除注册表...", 10);
+                InstallProgressAction?.Invoke("删除注册表...", 10);
                 await Task.Delay(500);
                 Register.DelRegedit();
                 Shortcuter.DelDesktopShortcut();
                 Shortcuter.DelMenuShortcut();
-                ProcessInstallAction?.Invoke("取消安装...", 0);
+                InstallProgressAction?.Invoke("取消安装...", 0);
                 await Task.Delay(500);
             }
             catch (Exception ex)
