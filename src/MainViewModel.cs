@@ -202,7 +202,7 @@ namespace Installer
         /// </summary>
         private void Complete()
         {
-            System.Diagnostics.Process.Start(GlobalData.InstallPath + @"\PumpkinWindows.exe");
+            System.Diagnostics.Process.Start(Path.Combine(GlobalData.InstallPath, Constants.StartExe));
             App.Shutdown();
 
         }

@@ -11,7 +11,7 @@ namespace Installer.Core
         public static void AddRegedit(string installPath, string version, double size)
         {
             DelRegedit();
-            var paths = new List<Tuple<string, string, string>> { new Tuple<string, string, string>("DisplayIcon", "REG_SZ", $"\\\"{installPath}\\logo.ico\\\""), new Tuple<string, string, string>("DisplayName", "REG_SZ", $"南瓜电影"), new Tuple<string, string, string>("DisplayVersion", "REG_SZ", $"{version}"), new Tuple<string, string, string>("EstimatedSize", "REG_DWORD", $"{(long)(size * 1024)}"), new Tuple<string, string, string>("InstallDateTime", "REG_SZ", $"{DateTime.Now}"), new Tuple<string, string, string>("InstallLocation", "REG_SZ", $"\\\"{installPath}\\\""), new Tuple<string, string, string>("Publisher", "REG_SZ", $"示例发行商"), new Tuple<string, string, string>("UninstallString", "REG_SZ", $"\\\"{installPath}\\Uninstaller.exe\\\"") };
+            var paths = new List<Tuple<string, string, string>> { new Tuple<string, string, string>("DisplayIcon", "REG_SZ", $"\\\"{installPath}\\logo.ico\\\""), new Tuple<string, string, string>("DisplayName", "REG_SZ", Constants.DisplayName), new Tuple<string, string, string>("DisplayVersion", "REG_SZ", version), new Tuple<string, string, string>("EstimatedSize", "REG_DWORD", $"{(long)(size * 1024)}"), new Tuple<string, string, string>("InstallDateTime", "REG_SZ", $"{DateTime.Now}"), new Tuple<string, string, string>("InstallLocation", "REG_SZ", $"\\\"{installPath}\\\""), new Tuple<string, string, string>("Publisher", "REG_SZ", "示例发行商"), new Tuple<string, string, string>("UninstallString", "REG_SZ", $"\\\"{installPath}\\{Constants.UninstallExe}\\\"") };
             foreach (var key in paths)
             {
                 string ret_val;
@@ -34,7 +34,7 @@ namespace Installer.Core
                 {
                     ret_val = ex.Message;
                 }
-                App.Log("AddRegedit " + $"reg add HKEY_CURRENT_USER\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\PumpkinWindows /v {key.Item1} /t {key.Item2} /d \"{key.Item3}\"" + $"  \n  Result: {ret_val}");
+                App.Log("AddRegedit " + string.Format(Constants.AddRegistryCmdFormat, key.Item1, key.Item2, key.Item3) + $"  \n  Result: {ret_val}");
                 if (string.IsNullOrEmpty(ret_val) || (!ret_val.Contains("成功") && !ret_val.ToLower().Contains("successfully")))
                 {
                     App.Log($"AddRegedit 写入注册表失败: {ret_val}");
@@ -44,13 +44,13 @@ namespace Installer.Core
         }
         internal static void GetRegedit()
         {
-            var installLocation = CMD.ExecuteCMD($"reg query HKEY_CURRENT_USER\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\PumpkinWindows /v {"InstallLocation"}");
-            var installVersion = CMD.ExecuteCMD($"reg query HKEY_CURRENT_USER\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\PumpkinWindows /v {"DisplayVersion"}");
+            var installLocation = CMD.ExecuteCMD(string.Format(Constants.QueryRegistryCmd, "InstallLocation"));
+            var installVersion = CMD.ExecuteCMD(string.Format(Constants.QueryRegistryCmd, "DisplayVersion"));
             if (!string.IsNullOrWhiteSpace(installLocation) && installLocation.ToLower().Contains("installlocation") && !string.IsNullOrWhiteSpace(installVersion) && installVersion.ToLower().Contains("displayversion"))
             {
                 var ret_location = installLocation.Replace("\r", "").Replace("\n", "").Replace("\"", "").Replace("HKEY_CURRENT_USER\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\PumpkinWindows", "").Replace("InstallLocation", "").Replace("REG_SZ", "").Trim();
                 var ret_version = installVersion.Replace("\r", "").Replace("\n", "").Replace("\"", "").Replace("HKEY_CURRENT_USER\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\PumpkinWindows", "").Replace("DisplayVersion", "").Replace("REG_SZ", "").Trim();
-                if (System.IO.File.Exists(System.IO.Path.Combine(ret_location, "PumpkinWindows.exe")))
+                if (System.IO.File.Exists(System.IO.Path.Combine(ret_location, Constants.StartExe)))
                 {
                     GlobalData.InstallPath = ret_location;
                     GlobalData.InstallVersion = ret_version;
@@ -65,7 +65,7 @@ namespace Installer.Core
         {
             try
             {
-                CMD.ExecuteCMD($"reg delete HKEY_CURRENT_USER\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\PumpkinWindows /f");
+                CMD.ExecuteCMD(Constants.DelRegistryCmd);
             }
             catch(Exception ex)
             {

@@ -1,3 +1,4 @@
+using Installer.Data;
 using System;
 using System.Runtime.InteropServices.ComTypes;
 
@@ -14,17 +15,17 @@ namespace Installer.Core
                 dynamic shell = Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell"));
 
                 var shortcut = shell.CreateShortcut(desktopPath + $"\\{name}.lnk");
-                shortcut.TargetPath = installPath + "\\PumpkinWindows.exe";
+                shortcut.TargetPath = installPath + "\\" + Constants.StartExe;
                 shortcut.WorkingDirectory = installPath;
                 shortcut.Save();
             }
             try
             {
-                action("南瓜电影");
+                action(Constants.DisplayName);
             }
             catch (Exception ex)
             {
-                action("PumpkinWindows");
+                action(Constants.DisplayEnglishName);
                 App.Log("CreateDesktopShortcut " + ex.Message);
             }
         }
@@ -41,17 +42,17 @@ namespace Installer.Core
                     System.IO.Directory.CreateDirectory(menuPath);
                 }
                 var shortcut = shell.CreateShortcut(menuPath + $"\\{name}.lnk");
-                shortcut.TargetPath = installPath + "\\PumpkinWindows.exe";
+                shortcut.TargetPath = installPath + "\\" + Constants.StartExe;
                 shortcut.WorkingDirectory = installPath;
                 shortcut.Save();
             }
             try
             {
-                action("南瓜电影");
+                action(Constants.DisplayName);
             }
             catch (Exception ex)
             {
-                action("PumpkinWindows");
+                action(Constants.DisplayEnglishName);
                 App.Log("CreateMenuShortcut " + ex.Message);
             }
         }
@@ -66,17 +67,17 @@ namespace Installer.Core
                     System.IO.Directory.CreateDirectory(menuPath);
                 }
                 var shortcut = shell.CreateShortcut(menuPath + $"\\{uninstallName}.lnk");
-                shortcut.TargetPath = installPath + "\\Uninstaller.exe";
+                shortcut.TargetPath = installPath + "\\" + Constants.UninstallExe;
                 shortcut.WorkingDirectory = installPath;
                 shortcut.Save();
             }
             try
             {
-                action("南瓜电影", "卸载南瓜电影");
+                action(Constants.DisplayName, Constants.DisplayUninstallName);
             }
             catch (Exception ex)
             {
-                action("PumpkinWindows", "UnInstallPumpkinWindows");
+                action(Constants.DisplayEnglishName, Constants.DisplayUninstallEnglishName);
                 App.Log("CreateMenuUninstallShortcut " + ex.Message);
             }
         }
@@ -85,26 +86,26 @@ namespace Installer.Core
         public static void DelDesktopShortcut()
         {
             string desktopPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-            if (System.IO.File.Exists(desktopPath + $"\\南瓜电影.lnk"))
+            if (System.IO.File.Exists(desktopPath + $"\\{Constants.DisplayName}.lnk"))
             {
-                System.IO.File.Delete(desktopPath + $"\\南瓜电影.lnk");
+                System.IO.File.Delete(desktopPath + $"\\{Constants.DisplayName}.lnk");
             }
-            if (System.IO.File.Exists(desktopPath + $"\\PumpkinWindows.lnk"))
+            if (System.IO.File.Exists(desktopPath + $"\\{Constants.DisplayEnglishName}.lnk"))
             {
-                System.IO.File.Delete(desktopPath + $"\\PumpkinWindows.lnk");
+                System.IO.File.Delete(desktopPath + $"\\{Constants.DisplayEnglishName}.lnk");
             }
         }
         //删除菜单快捷 
         public static void DelMenuShortcut()
         {
             string menuPath = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
-            if (System.IO.Directory.Exists(menuPath + $"\\南瓜电影"))
+            if (System.IO.Directory.Exists(menuPath + $"\\{Constants.DisplayName}"))
             {
-                System.IO.Directory.Delete(menuPath + $"\\南瓜电影", true);
+                System.IO.Directory.Delete(menuPath + $"\\{Constants.DisplayName}", true);
             }
-            if (System.IO.Directory.Exists(menuPath + $"\\PumpkinWindows"))
+            if (System.IO.Directory.Exists(menuPath + $"\\{Constants.DisplayEnglishName}"))
             {
-                System.IO.Directory.Delete(menuPath + $"\\PumpkinWindows", true);
+                System.IO.Directory.Delete(menuPath + $"\\{Constants.DisplayEnglishName}", true);
             }
         }
     }

@@ -59,7 +59,7 @@ namespace Installer.Flow
 
                 if (string.IsNullOrWhiteSpace(GlobalData.Net6Url) == false)
                 {
-                    var filepath = Path.GetTempPath() + "windowsdesktop-runtime-6.exe";
+                    var filepath = Path.GetTempPath() + Constants.Net6RuntimeExe;
                     try
                     {
                         InstallProgressAction?.Invoke("下载安装.net6 运行时...", 10);
@@ -98,7 +98,7 @@ namespace Installer.Flow
 
                 if (string.IsNullOrWhiteSpace(GlobalData.Net8Url) == false)
                 {
-                    var filepath = Path.GetTempPath() + "windowsdesktop-runtime-8.exe";
+                    var filepath = Path.GetTempPath() + Constants.Net8RuntimeExe;
                     try
                     {
                         InstallProgressAction?.Invoke("下载安装.net8 运行时...", 30);
@@ -137,7 +137,7 @@ namespace Installer.Flow
 
                 if (string.IsNullOrEmpty(GlobalData.Webview2Url) == false)
                 {
-                    var filepath = Path.GetTempPath() + "Webview2Runtime.exe";
+                    var filepath = Path.GetTempPath() + Constants.Webview2RuntimeExe;
                     try
                     {
                         InstallProgressAction?.Invoke("下载安装 Webview2Runtime 运行时...", 50);
@@ -169,7 +169,7 @@ namespace Installer.Flow
                 }
 
                 InstallProgressAction?.Invoke("开始下载安装包...", 70);
-                string packagePath = GlobalData.InstallPath + "//PumpkinWindows.zip";
+                string packagePath = Path.Combine(GlobalData.InstallPath, Constants.PackageZip);
                 await WebClienter.DownloadAsync(GlobalData.PackageUrl, packagePath, new DownloadProgressChangedEventHandler((sender, e) => 
                 {
                     InstallProgressAction?.Invoke("开始下载安装包...", (e.ProgressPercentage / 5) + 70);
