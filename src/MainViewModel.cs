@@ -216,7 +216,7 @@ namespace Installer
             var driveRoot = Path.GetPathRoot(InstallPath);
             var freeSpace = Utils.GetDiskFreeSpace(driveRoot);
             // E.g. 536870912 free bytes give 0.5 GB, shown as 512.00M.
-            double gbSize = Convert.ToDouble(Convert.ToDouble(freeSpace) / (1024 * 1024 * 1024D));
+            double gbSize = freeSpace / (1024 * 1024 * 1024D);
             // Runs from the setter and from LoadEnv's pool thread, so the brushes and texts are
             // set through the dispatcher; Invoke waits until they are.
             Application.Current?.Dispatcher.Invoke(() =>

@@ -30,7 +30,7 @@ namespace Installer
             base.OnMouseLeftButtonDown(e);
             // Pressing the left button anywhere drags the window; DragMove needs the button still
             // down.
-            if (e.ButtonState == MouseButtonState.Pressed && this != null)
+            if (e.ButtonState == MouseButtonState.Pressed)
             {
                 DragMove();//按住窗口 移动位置
             }

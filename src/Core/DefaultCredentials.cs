@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using System.Windows;
 
 namespace Installer.Core
 {

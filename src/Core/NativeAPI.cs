@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Runtime.InteropServices.ComTypes;
 using System.Runtime.InteropServices;
 
 namespace Installer.Core
@@ -123,7 +122,7 @@ namespace Installer.Core
 
         public static void NotifyItemChanged(string fullPath)
         {
-            SHChangeNotify(SHChangeNotifyEvents.UpdateItem, (SHChangeNotifyFlags)(0x00000005u | 0x00010000u), fullPath, null);
+            SHChangeNotify(SHChangeNotifyEvents.UpdateItem, SHChangeNotifyFlags.PathW | SHChangeNotifyFlags.NotifyRecursive, fullPath, null);
         }
 
         /// <summary>

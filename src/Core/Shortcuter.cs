@@ -1,6 +1,5 @@
 using Installer.Data;
 using System;
-using System.Runtime.InteropServices.ComTypes;
 
 namespace Installer.Core
 {

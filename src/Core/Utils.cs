@@ -22,27 +22,21 @@ namespace Installer.Core
         //将对象序列化为JSON格式的字符串
         public static string ObjectToJson<T>(T jsonObject)
         {
-            System.Text.Encoding encoding = System.Text.Encoding.UTF8;
-            var jsonString = string.Empty;
             System.Runtime.Serialization.Json.DataContractJsonSerializer serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T));
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
             {
                 serializer.WriteObject(ms, jsonObject);
-                jsonString = encoding.GetString(ms.ToArray());
+                return Encoding.UTF8.GetString(ms.ToArray());
             }
-            return jsonString;
         }
         //将JSON字符串反序列化为对象
         public static T JsonToObject<T>(string json)
         {
-            System.Text.Encoding encoding = System.Text.Encoding.UTF8;
-            T obj = Activator.CreateInstance<T>();
             System.Runtime.Serialization.Json.DataContractJsonSerializer serializer = new System.Runtime.Serialization.Json.DataContractJsonSerializer(typeof(T));
-            using (var ms = new System.IO.MemoryStream(encoding.GetBytes(json)))
+            using (var ms = new System.IO.MemoryStream(Encoding.UTF8.GetBytes(json)))
             {
-                obj = (T)serializer.ReadObject(ms);
+                return (T)serializer.ReadObject(ms);
             }
-            return obj;
         }
     }
 }

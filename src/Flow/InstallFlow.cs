@@ -4,7 +4,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Threading.Tasks;
 
 namespace Installer.Flow
@@ -63,17 +62,17 @@ namespace Installer.Flow
                     try
                     {
                         InstallProgressAction?.Invoke("下载安装.net6 运行时...", 10);
-                        await WebClienter.DownloadAsync(GlobalData.Net6Url, filepath, new DownloadProgressChangedEventHandler((sender, e) =>
-                                        {
-                                            InstallProgressAction?.Invoke("下载安装.net6 运行时...", (e.ProgressPercentage / 5) + 10);
-                                        }));
+                        await WebClienter.DownloadAsync(GlobalData.Net6Url, filepath, (sender, e) =>
+                        {
+                            InstallProgressAction?.Invoke("下载安装.net6 运行时...", (e.ProgressPercentage / 5) + 10);
+                        });
                         await Task.Delay(500);
                         if (File.Exists(filepath))
                         {
                             Process.Start(new ProcessStartInfo()
                             {
                                 FileName = filepath,
-                                Arguments = " /passive /quiet /norestart " + " /silent" + " /install",
+                                Arguments = " /passive /quiet /norestart  /silent /install",
                                 UseShellExecute = true,
                                 Verb = "runas"
                             }).WaitForExit();
@@ -102,17 +101,17 @@ namespace Installer.Flow
                     try
                     {
                         InstallProgressAction?.Invoke("下载安装.net8 运行时...", 30);
-                        await WebClienter.DownloadAsync(GlobalData.Net8Url, filepath, new DownloadProgressChangedEventHandler((sender, e) =>
+                        await WebClienter.DownloadAsync(GlobalData.Net8Url, filepath, (sender, e) =>
                         {
                             InstallProgressAction?.Invoke("下载安装.net8 运行时...", (e.ProgressPercentage / 5) + 30);
-                        }));
+                        });
                         await Task.Delay(500);
                         if (File.Exists(filepath))
                         {
                             Process.Start(new ProcessStartInfo()
                             {
                                 FileName = filepath,
-                                Arguments = " /passive /quiet /norestart " + " /silent" + " /install",
+                                Arguments = " /passive /quiet /norestart  /silent /install",
                                 UseShellExecute = true,
                                 Verb = "runas"
                             }).WaitForExit();
@@ -141,14 +140,14 @@ namespace Installer.Flow
                     try
                     {
                         InstallProgressAction?.Invoke("下载安装 Webview2Runtime 运行时...", 50);
-                        await WebClienter.DownloadAsync(GlobalData.Webview2Url, filepath, new DownloadProgressChangedEventHandler((sender, e) =>
+                        await WebClienter.DownloadAsync(GlobalData.Webview2Url, filepath, (sender, e) =>
                         {
                             InstallProgressAction?.Invoke("开始下载 Webview2Runtime...", (e.ProgressPercentage / 5) + 50);
-                        }));
+                        });
                         await Task.Delay(500);
                         if (File.Exists(filepath))
                         {
-                            Process.Start(filepath, " /silent" + " /install").WaitForExit();
+                            Process.Start(filepath, " /silent /install").WaitForExit();
                         }
                     }
                     catch (Exception ex)
@@ -170,10 +169,10 @@ namespace Installer.Flow
 
                 InstallProgressAction?.Invoke("开始下载安装包...", 70);
                 string packagePath = Path.Combine(GlobalData.InstallPath, Constants.PackageZip);
-                await WebClienter.DownloadAsync(GlobalData.PackageUrl, packagePath, new DownloadProgressChangedEventHandler((sender, e) => 
+                await WebClienter.DownloadAsync(GlobalData.PackageUrl, packagePath, (sender, e) =>
                 {
                     InstallProgressAction?.Invoke("开始下载安装包...", (e.ProgressPercentage / 5) + 70);
-                }));
+                });
 
                 InstallProgressAction?.Invoke("解压安装包...", 95);
                 Unziper.Unzip(packagePath, GlobalData.InstallPath);

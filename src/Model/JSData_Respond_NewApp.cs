@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using System.Windows.Controls;
 
 namespace Installer.Model
 {
